@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MouseCursorChangeScript : MonoBehaviour {
+	/// <summary>
+	/// NGUI sends OnHover when the pointer enters or leaves this object's collider.
+	/// </summary>
+	void OnHover (bool isOver) {
+	}
+}

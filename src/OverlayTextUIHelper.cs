@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class OverlayTextUIHelper : MonoBehaviour
+{
+	void Awake()
+	{
+		HideText();
+    }
+
+    public void ShowText()
+    {
+		gameObject.SetActive(true);
+	}
+
+	public void HideText()
+	{
+		gameObject.SetActive(false);
+	}
+}
