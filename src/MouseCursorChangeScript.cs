@@ -5,5 +5,9 @@ public class MouseCursorChangeScript : MonoBehaviour {
 	/// NGUI sends OnHover when the pointer enters or leaves this object's collider.
 	/// </summary>
 	void OnHover (bool isOver) {
+		if (isOver)
+			ExternalCallManager.Instance.ShowHandMouseCursor();
+		else
+			ExternalCallManager.Instance.ShowDefaultMouseCursor();
 	}
 }
