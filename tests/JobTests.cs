@@ -157,7 +157,8 @@ public class JobTests
         Assert.Contains("page: sCode.trackGame('endlessswing','replay')", restarted);
         Assert.Equal(GameplayManager.GameState.Intro, GameplayManager.Instance.CurrentState);
 
-        game.Do("wait 5.1", "hit Obstacle", "hit Obstacle", "hit Obstacle", "wait 1.1");
+        game.Do("wait 5.1");
+        game.EndRunOnObstacles();
         string again = game.Do("click PlayAgain", "wait 0.1");
         Assert.Contains("page: hideSocials()", again);
         Assert.Contains("page: sCode.trackPageView('sessiontimerstart.flash')", again);
@@ -201,13 +202,13 @@ public class JobTests
         Assert.False(Game.Active("Music").GetComponent<AudioSource>().isPlaying);
         Assert.Contains("sound: InGameBGM", game.Do("send StaticScripts ForceUnpause", "wait 0.1"));
 
-        string domestic = game.Do("hit Obstacle", "hit Obstacle", "hit Obstacle", "wait 1.1", "show");
+        string domestic = game.EndRunOnObstacles();
         Assert.Contains("UI/GameOverPopup/DomesticButtons/ShowSonyRewards/Label: Rewards", domestic);
         Assert.DoesNotContain("InternationalButtons", domestic);
         Assert.Contains("page: showSonyRewards()", game.Do("click ShowSonyRewards"));
 
-        string international = game.Do("send StaticScripts SetRegion international", "wait 0.1", "click PlayAgain", "wait 5.1",
-            "hit Obstacle", "hit Obstacle", "hit Obstacle", "wait 1.1", "show");
+        game.Do("send StaticScripts SetRegion international", "wait 0.1", "click PlayAgain", "wait 5.1");
+        string international = game.EndRunOnObstacles();
         Assert.Contains("UI/GameOverPopup/InternationalButtons/ShareOnFacebookOrTwitter/Label: Share", international);
         Assert.DoesNotContain("DomesticButtons", international);
         Assert.Contains("page: showChallengeWindow()", game.Do("click ShareOnFacebookOrTwitter"));

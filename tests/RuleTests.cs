@@ -204,7 +204,8 @@ public class RuleTests
     public void TheGameOverPopupHidesOnlyAfterItsHideClip()
     {
         Game game = Game.Running();
-        game.Do("hit Obstacle", "hit Obstacle", "hit Obstacle", "wait 1.1", "click PlayAgain", "wait 0.4");
+        game.EndRunOnObstacles();
+        game.Do("click PlayAgain", "wait 0.4");
         Assert.NotNull(Game.Active("GameOverPopup"));
         game.Do("wait 0.2");
         Assert.Null(Game.Active("GameOverPopup"));
@@ -243,7 +244,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void TheLevelIsBuiltEndToEndAndAnUnknownStartSegmentIsAnError()
+    public void TheLevelIsBuiltEndToEndReusesStoredSegmentsAndAnUnknownStartSegmentIsAnError()
     {
         Game.Running();
         LevelManager<int> level = (LevelManager<int>)Game.Field(GameplayManager.Instance, "levelManager");
@@ -252,6 +253,13 @@ public class RuleTests
         for (int i = 1; i < segments.Count; i++)
             Assert.Equal(segments[i - 1].GetTransformedEndOffset().ToString(), segments[i].GetTransformedStartOffset().ToString());
         LineRunner runner = Game.One<LineRunner>();
+        Assert.Equal(4, ((System.Collections.ICollection)Game.Field(Game.One<LinePathAgent>(), "pathList")).Count);
+        AbstractSegment<int> last = level.LastSegment;
+        level.RemoveSegment(last, runner);
+        Assert.False(last.gameObject.activeSelf);
+        level.AddNextSegment(runner);
+        Assert.Same(last, level.LastSegment);
+        Assert.True(last.gameObject.activeSelf);
         Assert.Throws<System.Exception>(() => level.CreateLevel(0, 0, "CitySegment", 0, "CitySegment", "Missing", runner));
     }
 
@@ -319,5 +327,17 @@ public class RuleTests
         game.Do("wait 20.5");
         Assert.Contains("sound: Warning", game.Do("hit WebFluid", "wait 1.5"));
         Assert.DoesNotContain("sound: Warning", game.Do("hit WebFluid", "hit WebFluid", "hit WebFluid", "wait 1.5"));
+    }
+
+    [Fact]
+    public void ThePlayerReadsCommandLinesAndReportsWhatItCannotDo()
+    {
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        Player.Run("Loader", new System.IO.StringReader("wait 0.1\nwhere Persistent\njump\nclick Nobody\npress Space\n"), output);
+        Assert.Equal(new[] { "scene: Loader", "scene: StartScene" }, output.ToString().Split('\n').Take(2).Select(line => line.TrimEnd()));
+        Assert.Contains("Persistent: (0.00, 0.00, 0.00)", output.ToString());
+        Assert.Contains("error: unknown command: jump", output.ToString());
+        Assert.Contains("error: no active object Nobody", output.ToString());
+        Assert.Contains("error: unknown command: press Space", output.ToString());
     }
 }
