@@ -122,7 +122,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_CarsSpawnDriveHonkReturnToThePoolAndAreClearedOnANewRun()
+    public void Job08_CarsSpawnDriveHonkSwerveReturnToThePoolAndAreClearedOnANewRun()
     {
         Game game = Game.Running();
         Assert.Contains("sound: CarEngine", game.Do("wait 8"));
@@ -133,8 +133,13 @@ public class JobTests
         game.Do("wait 0.5");
         Assert.Equal(z - 4f, car.transform.position.z, 2);
 
+        CarSwerving swerving = Object.FindObjectsOfType<CarSwerving>().First(c => (bool)Game.Field(c, "isSwerving"));
+        while (swerving.transform.position.z - Game.Active("Character").transform.position.z > 15f)
+            game.Do("wait 0.1");
         int cars = Object.FindObjectsOfType<CarLocomotion>().Length;
-        game.Do("hit " + car.name);
+        game.Do("hit " + swerving.name);
+        Assert.True(swerving.animation.IsPlaying("SwerveLeft") || swerving.animation.IsPlaying("SwerveRight"));
+        Assert.False(swerving.gameObject.activeSelf);
         Assert.Equal(cars - 1, Object.FindObjectsOfType<CarLocomotion>().Length);
         Assert.Contains("sound: Horn", game.Do("wait 22"));
         game.Do("click PlayAgain", "wait 0.1");

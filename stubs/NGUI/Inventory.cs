@@ -7,7 +7,7 @@ using UnityEngine;
 [System.Serializable]
 public class InvBaseItem
 {
-    public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket }
+    public enum Slot { None, Weapon, Shield, Body, Boots }
 
     public int id;
     public string name;
@@ -25,11 +25,9 @@ public class InvGameItem
 
     public InvGameItem(int id, InvBaseItem baseItem)
     {
-        this.id = id;
         this.baseItem = baseItem;
     }
 
-    public int id { get; private set; }
     public InvBaseItem baseItem { get; private set; }
     public string name { get { return baseItem == null ? null : baseItem.name; } }
 }

@@ -154,7 +154,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { values[name] = value; }
         public int GetInteger(string name) { float value; return values.TryGetValue(name, out value) ? (int)value : 0; }
         public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { float value; return values.TryGetValue(name, out value) ? value : 0f; }
         /// <summary>True while a trigger is set and not yet reset.</summary>
         public bool GetBool(string name) { return triggers.Contains(name); }
     }
@@ -185,7 +184,6 @@ namespace UnityEngine
 
         public Collider collider { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Renderer : Component
@@ -210,10 +208,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        [NonSerialized] bool playing;
 
-        public bool isPlaying { get { return playing; } }
-
-        public void Play() { playing = true; }
+        /// <summary>Nothing is drawn.</summary>
+        public void Play() { }
     }
 }

@@ -438,7 +438,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Host).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || !(engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                         continue;
                     object value;
                     if (TryCopyValue(f.GetValue(source), f.FieldType, map, out value))

@@ -96,8 +96,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool sceneRoot)
@@ -147,8 +145,6 @@ namespace UnityEngine
             Host.Refresh(this);
             return component;
         }
-
-        public void SendMessage(string methodName) { Host.SendMessage(this, methodName, null); }
 
         public void SendMessage(string methodName, object value) { Host.SendMessage(this, methodName, value); }
 
@@ -233,7 +229,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Transform : Component, IEnumerable
+    public sealed class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
         internal Transform parentTransform;
@@ -309,7 +305,5 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 
         public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up); }
-
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
         /// <summary>The frame's game time: frame time scaled by timeScale.</summary>
         public static float deltaTime { get; internal set; }
         public static float timeScale = 1f;
-        /// <summary>Scaled game time since the start.</summary>
-        public static float time { get { return (float)Host.gameTime; } }
     }
 
     public static class Input
@@ -64,7 +62,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Host.Print("log: " + message); }
         public static void LogWarning(object message) { Host.Print("warning: " + message); }
         public static void LogError(object message) { Host.Print("error: " + message); }
     }
