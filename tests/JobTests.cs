@@ -60,7 +60,7 @@ public class JobTests
         LineRunner runner = Game.One<LineRunner>();
         float startSpeed = runner.GetCurrentSpeed();
         string played = game.Do("press LeftArrow", "press UpArrow", "wait 3", "where Character", "show");
-        Assert.Contains("Character: (-4.00,", played);
+        Assert.Contains("Character: (-5.00,", played);
         Assert.Matches("sound: Web[12]", played);
         Assert.DoesNotContain("WebBar: fill 1.00", played);
         Assert.True(runner.GetCurrentSpeed() > startSpeed);
