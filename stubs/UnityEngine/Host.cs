@@ -374,12 +374,8 @@ namespace UnityEngine
         {
             if (!(original is GameObject) && !(original is Component))
                 return original.ShallowCopy();
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
-            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject copy = CloneTree(source, map);
-            copy.transform.localPosition = source.transform.position;
-            copy.transform.localRotation = source.transform.rotation;
-            return Awaken(copy, original, map);
+            Transform source = original is GameObject ? ((GameObject)original).transform : ((Component)original).transform;
+            return Clone(original, source.position, source.rotation);
         }
 
         static Object Awaken(GameObject copy, Object original, Dictionary<object, object> map)
