@@ -12,15 +12,15 @@ public class InvBaseItem
     public int id;
     public string name;
     public Slot slot = Slot.None;
-    public int minItemLevel = 1;
-    public int maxItemLevel = 50;
+    public int minItemLevel;
+    public int maxItemLevel;
 }
 
 public class InvGameItem
 {
-    public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
+    public enum Quality { }
 
-    public Quality quality = Quality.Sturdy;
+    public Quality quality;
     public int itemLevel = 1;
 
     public InvGameItem(int id, InvBaseItem baseItem)
