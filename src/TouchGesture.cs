@@ -169,9 +169,6 @@ public class TouchGesture : MonoBehaviour {
 			// Magnitude is the distance covered in one sample interval, not the distance since the
 			// press.
 			if(touchInput.Magnitude > movementThreshold) {
-				// This fires before the direction below is set. Listeners therefore read the
-				// previous direction, which is None on the first swipe frame.
-				touchGesture.SetTouchGesture(TouchGestures.Swipe);
 				// The dominant axis wins, and equal axes count as vertical: (0.6, 0.8) is Up and
 				// (-0.8, 0.6) is Left.
 				if(Mathf.Abs(touchInput.Direction.x) > Mathf.Abs(touchInput.Direction.y)) {
@@ -190,6 +187,7 @@ public class TouchGesture : MonoBehaviour {
 						touchGesture.SetSwipeDirection(SwipeDirections.Down);
 					}
 				}
+				touchGesture.SetTouchGesture(TouchGestures.Swipe);
 			}
 		}
 		

@@ -251,9 +251,10 @@ public class JobTests
         Game game = new Game("Examples");
         Assert.DoesNotContain("Tap", game.Do("wait 0.1", "mouse down 100 100", "wait 0.1", "mouse up 100 100", "wait 0.1"));
         Assert.Contains("gesture: Tap None", game.Do("send TouchInput StartInput", "mouse down 100 100", "wait 0.1"));
-        string swipe = game.Do("mouse move 150 100", "wait 0.034", "mouse move 200 100", "wait 0.034", "mouse move 250 90", "wait 0.034");
-        Assert.Contains("gesture: Swipe Right", swipe);
-        Assert.Contains("gesture: None None", game.Do("mouse up 250 90", "wait 0.1"));
+        string swipe = game.Do("mouse move 120 100", "wait 0.034", "mouse move 140 100", "wait 0.034", "mouse move 160 100", "wait 0.034");
+        Assert.StartsWith("gesture: Swipe Right", swipe);
+        Assert.DoesNotContain("Swipe None", swipe);
+        Assert.Contains("gesture: None None", game.Do("mouse up 160 100", "wait 0.1"));
     }
 
     [Fact]
