@@ -23,6 +23,7 @@ public class GameOverPopupUIHelper : MonoBehaviour
 
     public void ShowPopup(float time, bool isInternational)
     {
+		StopAllCoroutines();
 		gameObject.SetActive(true);
 
 		ExternalCallManager.Instance.ShowSocials();

@@ -458,6 +458,7 @@ public class GameplayManager : MonoBehaviour
             // The clip is cleared so later pause and unpause do not resume this audio.
             gameplayManager.audio.Stop();
             gameplayManager.audio.clip = null;
+            gameplayManager.warningSoundRepeater.StopWarningSound();
 
             duration = 1.0f;
             shownPopup = false;
@@ -617,6 +618,7 @@ public class GameplayManager : MonoBehaviour
         ChangedDifficulty = false;
 
         isGreaterThanThreshold = true;
+        warningSoundRepeater.StopWarningSound();
 
         lineRunner.ClearPath();
         // The fixed segment names make the opening stretch start with clear segments.

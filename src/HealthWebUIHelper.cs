@@ -29,6 +29,8 @@ public class HealthWebUIHelper : MonoBehaviour
 
 	public void Show()
     {
+		// A hide still waiting to deactivate would otherwise hide the panel again.
+		StopAllCoroutines();
 		gameObject.SetActive(true);
 		
 		animation.Play("Show");

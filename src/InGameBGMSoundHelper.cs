@@ -13,11 +13,14 @@ public class InGameBGMSoundHelper : MonoBehaviour
 	#region UI Events
 	public void PlayInGameBGM()
 	{
+		// A fade still running would otherwise switch to its own track when it ends.
+		StopAllCoroutines();
 		StartCoroutine(FadeToPlay(inGameBGM, .5f));
 	}
 	
 	public void PlayResultBGM()
 	{
+		StopAllCoroutines();
 		StartCoroutine(FadeToPlay(resultBGM, 2f));
 	}
 

@@ -49,7 +49,7 @@ public class LinePath : MonoBehaviour
             return transform.TransformPoint(lineSegments[i].GetPoint(this, 1 - (totalDistance - distanceCovered) / lineSegments[i].distance));
         }
 
-        return lineSegments[lineSegments.Length - 1].toPoint;
+        return transform.TransformPoint(lineSegments[lineSegments.Length - 1].toPoint);
     }
 
     /// <summary>

@@ -17,11 +17,9 @@ public class LineRunner : MonoBehaviour
     }
     void Update()
     {
-        // Reads the world rotation but writes the local one, which match only without a rotated
-        // parent. Using deltaTime as t closes about that fraction of the remaining angle each
-        // frame.
+        // Using deltaTime as t closes about that fraction of the remaining angle each frame.
         Quaternion targetRotation = Quaternion.Lerp(transform.rotation, linePathAgent.Orientation, Time.deltaTime);
-        transform.localRotation = targetRotation;
+        transform.rotation = targetRotation;
         linePathAgent.Move();
     }
 

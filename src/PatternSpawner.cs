@@ -75,8 +75,8 @@ public class PatternSpawner : MonoBehaviour
 	
 	void OnEnable()
     {
-		// With no spawn points the random index below would be out of range.
-		if(spawnPoints.Length == 0) //extreme case
+		// With no enabled spawn points the random index below would be out of range.
+		if(activeSpawnPoints.Count == 0) //extreme case
 			return; 
 
         // set pattern position

@@ -171,7 +171,8 @@ public class RunnerCamera : MonoBehaviour
         // Turns at most angleStep degrees per second, so the rotation eases instead of snapping.
         transform.localRotation = Quaternion.RotateTowards(transform.localRotation, targetRotationB, angleStep * Time.deltaTime);
 
-        Vector3 oldPosition = transform.TransformPoint(oldCameraPosition);
+        // oldCameraPosition is local to the parent, so the parent places it in the world.
+        Vector3 oldPosition = transform.parent == null ? oldCameraPosition : transform.parent.TransformPoint(oldCameraPosition);
         if (lockXMovement)
             targetPosition.x = oldPosition.x;
         if (lockYMovement)
@@ -183,7 +184,7 @@ public class RunnerCamera : MonoBehaviour
         // as the floor. Example: gap 2 and duration 1 give 4 units/s, about 0.067 per frame at 60
         // fps.
         float distance = Mathf.Clamp(moveVector.sqrMagnitude * (1f / movementDuration), minMovementSpeed, float.MaxValue) * Time.deltaTime;
-        float distance2 = moveVector.sqrMagnitude;
+        float distance2 = moveVector.magnitude;
 
         moveVector = moveVector.normalized;
         moveVector *= Mathf.Min(distance, distance2);

@@ -252,6 +252,7 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 			duration = animSwingThrust[swingRunnerController.characterAnimator.GetInteger("Anim") - 1];
 			isSwingDown = true;
 			SwingDisplacement = Vector3.zero;
+			frame = 0.0f;
 		}
 		public void Update ()
 		{
@@ -293,6 +294,7 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 		}
 		public void End ()
 		{
+			SwingDisplacement = Vector3.zero;
 		}
 		#endregion
 	}

@@ -272,6 +272,7 @@ public class SwingRunnerControllerOption3 : AbstractRunnerController
 			duration = animSwingThrust[swingRunnerController.swingAnimIndex];
 			isSwingDown = true;
 			SwingDisplacement = Vector3.zero;
+			frame = 0.0f;
 		}
 		public void Update ()
 		{
@@ -309,6 +310,7 @@ public class SwingRunnerControllerOption3 : AbstractRunnerController
 		}
 		public void End ()
 		{
+			SwingDisplacement = Vector3.zero;
 		}
 		#endregion
 	}

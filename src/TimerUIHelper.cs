@@ -22,6 +22,8 @@ public class TimerUIHelper : MonoBehaviour
 
 	public void Show()
     {
+		// A hide still waiting to deactivate would otherwise hide the timer again.
+		StopAllCoroutines();
 		gameObject.SetActive(true);
 
 		animation.Play("Show");

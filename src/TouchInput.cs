@@ -47,8 +47,13 @@ public class TouchInput : MonoBehaviour {
 	}
 	
 	void Update() {
-		// Presses count only after StartInput, and each press starts its own sampling coroutine.
+		// Presses count only after StartInput, and each press starts its own sampling coroutine; a
+		// press before the last one's sampling noticed the release ends that one with Lifted first.
 		if(hasStarted && Input.GetMouseButtonDown(0)) {
+			if(State != TouchState.Lifted) {
+				StopAllCoroutines();
+				ChangeTouchState(TouchState.Lifted);
+			}
 			Position = Input.mousePosition;
 			StartCoroutine(TouchMovementUpdateCoroutine());
 		}

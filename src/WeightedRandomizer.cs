@@ -32,7 +32,7 @@ public class WeightedRandomizer<T> {
 
 		// Walks on from the item after the last pick, wrapping around, and subtracts weights until
 		// the draw is spent. With 10, 10, 50 and 5 and a draw of 30, starting at the first item,
-		// it stops on the third. A draw of 0 takes the next item.
+		// it stops on the third. A draw of 0 takes the next item whose weight is not zero.
 		do {
 			currentIndex++;
 			if(currentIndex >= itemDataList.Count || currentIndex < 0) {
@@ -43,7 +43,7 @@ public class WeightedRandomizer<T> {
                 bypassCount++;
 
 			item -= itemDataList[currentIndex].weight;
-        } while (item > 0 && bypassCount < itemDataList.Count);
+        } while ((item > 0 || itemDataList[currentIndex].weight == 0) && bypassCount < itemDataList.Count);
 		
 		return itemDataList[currentIndex].id;
 	}

@@ -105,6 +105,7 @@ public class JobTests
         string empty = game.Do("wait 15", "show");
         Assert.Contains("UI/GameOverPopup/NoFluidMessage: You ran out of web fluid!", empty);
         Assert.True(Game.One<Animator>().GetBool("FallFront"));
+        Assert.DoesNotContain("sound: Warning", game.Do("wait 3"));
     }
 
     [Fact]
@@ -169,7 +170,8 @@ public class JobTests
         Assert.Contains("page: sCode.trackPageView('sessiontimerstart.flash')", again);
         Assert.Equal(GameplayManager.GameState.Intro, GameplayManager.Instance.CurrentState);
 
-        game.Do("wait 5.1");
+        Assert.DoesNotContain("sound: ResultBGM", game.Do("wait 5.1"));
+        Assert.Equal("InGameBGM", Game.One<InGameBGMSoundHelper>().audio.clip.name);
         Assert.Contains("UI/BackToMainPopup: Back to the main page?", game.Do("send StaticScripts BackToMain", "show"));
         Assert.DoesNotContain("BackToMainPopup", game.Do("click NoToContinue", "wait 0.1", "show"));
         string main = game.Do("send StaticScripts BackToMain", "click YesToMain", "wait 0.1");
@@ -255,6 +257,14 @@ public class JobTests
         Assert.StartsWith("gesture: Swipe Right", swipe);
         Assert.DoesNotContain("Swipe None", swipe);
         Assert.Contains("gesture: None None", game.Do("mouse up 160 100", "wait 0.1"));
+
+        System.Collections.Generic.List<TouchInput.TouchState> states = new System.Collections.Generic.List<TouchInput.TouchState>();
+        TouchInput.Instance.OnChangeState += states.Add;
+        game.Do("mouse down 100 100", "wait 0.01", "mouse up 100 100", "mouse down 100 100", "wait 0.1");
+        Assert.Equal(1, states.Count(state => state == TouchInput.TouchState.Lifted));
+        game.Do("mouse up 100 100", "wait 0.1");
+        Assert.Equal(TouchInput.TouchState.Lifted, states.Last());
+        Assert.Equal(2, states.Count(state => state == TouchInput.TouchState.Lifted));
     }
 
     [Fact]

@@ -66,6 +66,11 @@ public class RuleTests
         empty.AddItem("a", 0);
         empty.AddItem("b", 0);
         Assert.Contains(empty.GetNextItem(), new[] { "a", "b" });
+        WeightedRandomizer<string> oneZero = new WeightedRandomizer<string>();
+        oneZero.AddItem("one", 1);
+        oneZero.AddItem("zero", 0);
+        for (int i = 0; i < 4; i++)
+            Assert.Equal("one", oneZero.GetNextItem());
     }
 
     class Recorder : ISimpleStateFunctions<int>
@@ -161,6 +166,7 @@ public class RuleTests
         Assert.Equal(10f, straight.totalDistance, 3);
         Assert.Equal(90f, straight.GetOrientationInLine(5f).eulerAngles.y, 2);
         Assert.Equal(new Vector3(7f, 0f, 0f).ToString(), straight.GetPositionInLine(7f).ToString());
+        Assert.Equal(new Vector3(10f, 0f, 5f).ToString(), Path(Vector3.zero, new Vector3(10f, 0f, 0f), new Vector3(0f, 0f, 5f)).GetPositionInLine(12f).ToString());
         LinePath curve = Path(Vector3.zero, new Vector3(10f, 0f, 0f), Vector3.zero);
         curve.lineSegments[0].type = LineSegment.SegmentType.Curve;
         curve.lineSegments[0].controllPoint = new Vector3(5f, 0f, 4f);
@@ -201,9 +207,17 @@ public class RuleTests
     }
 
     [Fact]
-    public void TheGameOverPopupHidesOnlyAfterItsHideClip()
+    public void PanelsHideOnlyAfterTheirHideClipAndStayWhenShownAgainDuringIt()
     {
         Game game = Game.Running();
+        Game.One<TimerUIHelper>().Hide();
+        Game.One<HealthWebUIHelper>().Hide();
+        game.Do("wait 0.2");
+        Game.One<TimerUIHelper>().Show();
+        Game.One<HealthWebUIHelper>().Show();
+        game.Do("wait 0.5");
+        Assert.NotNull(Game.Active("Timer"));
+        Assert.NotNull(Game.Active("HealthWeb"));
         game.EndRunOnObstacles();
         game.Do("click PlayAgain", "wait 0.4");
         Assert.NotNull(Game.Active("GameOverPopup"));
@@ -327,6 +341,8 @@ public class RuleTests
         game.Do("wait 20.5");
         Assert.Contains("sound: Warning", game.Do("hit WebFluid", "wait 1.5"));
         Assert.DoesNotContain("sound: Warning", game.Do("hit WebFluid", "hit WebFluid", "hit WebFluid", "wait 1.5"));
+        Assert.Contains("sound: Warning", game.Do("wait 6"));
+        Assert.DoesNotContain("sound: Warning", game.Do("send StaticScripts PauseGame", "click Restart", "wait 3"));
     }
 
     [Fact]

@@ -216,6 +216,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
     }
 
     public class YieldInstruction { }
