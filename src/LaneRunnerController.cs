@@ -74,10 +74,11 @@ public class LaneRunnerController : MonoBehaviour
 
     /// <summary>
     /// Puts the runner back on the start lane on x only; y and any running modifiers are left as
-    /// they are.
+    /// they are. The editor's own call, when the component is added or reset, is ignored.
     /// </summary>
     public void Reset()
     {
+        if (!Application.isPlaying) return;
         currentPositionIndex = startPosition;
         Vector3 newDisplacement = transform.localPosition;
         newDisplacement.x = laneOffsets[currentPositionIndex];

@@ -23,8 +23,8 @@ public class PatternSpawner : MonoBehaviour
 		activeSpawnPoints = new List<SpawnPoint>();
 		for(int i = 0; i < spawnPoints.Length; ++i)
         {
-			// Only enabled points can be chosen, so centerPoint indexes this filtered list, not
-			// the serialized array.
+			// Only enabled points can be chosen at random; centerPoint indexes the serialized
+			// array.
 			if(spawnPoints[i].enable)
             {
 				activeSpawnPoints.Add(spawnPoints[i]);
@@ -84,9 +84,8 @@ public class PatternSpawner : MonoBehaviour
 
 		if(GameplayManager.Instance.ChangedDifficulty)
 		{
-			// After a difficulty change the pattern goes to a fixed point, which must be a valid
-			// index into the enabled list.
-			spawnPoint = activeSpawnPoints[centerPoint];
+			// After a difficulty change the pattern goes to the centre point, enabled or not.
+			spawnPoint = spawnPoints[centerPoint];
 		}
 		else 
 		{

@@ -66,10 +66,12 @@ public class RunnerCamera : MonoBehaviour
 
     /// <summary>
     /// Restores the local pose stored in Start. Unity also calls a method of this name in the
-    /// editor when the component is added or reset.
+    /// editor when the component is added or reset, before any pose is stored; that call is
+    /// ignored.
     /// </summary>
     public void Reset()
     {
+        if (!Application.isPlaying) return;
         transform.localPosition = oldCameraPosition;
         transform.localRotation = Quaternion.Euler(oldEulerOrientation);
     }

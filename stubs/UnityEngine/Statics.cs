@@ -36,6 +36,9 @@ namespace UnityEngine
 
     public static class Application
     {
+        /// <summary>Always true: the stand-in is a player, never the editor.</summary>
+        public static bool isPlaying { get { return true; } }
+
         public static void ExternalCall(string functionName, params object[] args)
         {
             string[] values = new string[args.Length];
