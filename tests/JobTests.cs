@@ -120,6 +120,18 @@ public class JobTests
             Assert.Equal("PatternLine", pattern.name);
             Assert.Contains(spawner.spawnPoints, point => Vector3.Distance(point.point, pattern.localPosition) <= point.radius + 0.001f);
         }
+
+        // After a difficulty change the wall goes to the centre point, with an earlier point disabled.
+        PatternSpawner.SpawnPoint[] points = spawners[0].spawnPoints.Select(point => new PatternSpawner.SpawnPoint
+            { point = point.point, radius = point.radius, positionType = point.positionType }).ToArray();
+        points[0].enable = false;
+        GameObject holder = new GameObject("CentreSpawner");
+        holder.SetActive(false);
+        holder.AddComponent<PatternSpawner>().spawnPoints = points;
+        typeof(GameplayManager).GetProperty("ChangedDifficulty").SetValue(GameplayManager.Instance, true);
+        holder.SetActive(true);
+        Assert.Equal("WallPattern", holder.transform.GetChild(0).name);
+        Assert.Equal(points[4].point, holder.transform.GetChild(0).localPosition);
     }
 
     [Fact]
