@@ -12,7 +12,7 @@ public class CollectionThresholdTrigger
     private int collectionThreshold;
     private int currentlyCollected;
     private bool isActive;
-    private bool hasThreasholdReached;
+    private bool hasThresholdReached;
 
     public Action actionTrigger;
 
@@ -42,9 +42,9 @@ public class CollectionThresholdTrigger
             {
                 isActive = false;
 
-                if (hasThreasholdReached)
+                if (hasThresholdReached)
                 {
-                    hasThreasholdReached = false;
+                    hasThresholdReached = false;
 
                     if (actionTrigger != null)
                     {
@@ -72,7 +72,7 @@ public class CollectionThresholdTrigger
         // Equality means a streak past the threshold still fires only once.
         if (currentlyCollected == collectionThreshold)
         {
-            hasThreasholdReached = true;
+            hasThresholdReached = true;
         }
     }
 }

@@ -35,10 +35,10 @@ public class GameOverPopupUIHelper : MonoBehaviour
     }
 
     // private function
-    void SetTime(float timeInSeonds)
+    void SetTime(float timeInSeconds)
     {
         // Whole seconds only; the fraction is dropped.
-        System.TimeSpan time = new System.TimeSpan(0, 0, Mathf.FloorToInt(timeInSeonds));
+        System.TimeSpan time = new System.TimeSpan(0, 0, Mathf.FloorToInt(timeInSeconds));
 
         // Hours fold into minutes, e.g. 3725 seconds shows as 62:05.
         timerLabel.text = (time.Hours * 60 + time.Minutes).ToString("00") + ":" + time.Seconds.ToString("00");

@@ -91,7 +91,7 @@ public class LaneRunnerController : MonoBehaviour
         // never starts from a half-moved x.
         if (currentPositionIndex > 0 && lanePositionModifier.HasPropertyModifier("Move") == false && lanePositionModifier.HasPropertyModifier("Fall") == false)
         {
-            movePositionModifier.SetMovemenTargets(currentPositionIndex, currentPositionIndex - 1);
+            movePositionModifier.SetMovementTargets(currentPositionIndex, currentPositionIndex - 1);
             lanePositionModifier.StartPropertyModifier("Move");
         }
     }
@@ -100,7 +100,7 @@ public class LaneRunnerController : MonoBehaviour
     {
         if (currentPositionIndex < laneOffsets.Length - 1 && lanePositionModifier.HasPropertyModifier("Move") == false && lanePositionModifier.HasPropertyModifier("Fall") == false)
         {
-            movePositionModifier.SetMovemenTargets(currentPositionIndex, currentPositionIndex + 1);
+            movePositionModifier.SetMovementTargets(currentPositionIndex, currentPositionIndex + 1);
             lanePositionModifier.StartPropertyModifier("Move");
         }
     }
@@ -187,14 +187,14 @@ public class LaneRunnerController : MonoBehaviour
         {
             this.laneRunnerController = laneRunnerController;
         }
-        public void SetMovemenTargets(int fromIndex, int toIndex)
+        public void SetMovementTargets(int fromIndex, int toIndex)
         {
             fromOffset = laneRunnerController.laneOffsets[fromIndex];
             toOffset = laneRunnerController.laneOffsets[toIndex];
             this.toIndex = toIndex;
         }
         /// <summary>
-        /// Targets must already be set through SetMovemenTargets before the manager starts this
+        /// Targets must already be set through SetMovementTargets before the manager starts this
         /// modifier.
         /// </summary>
         public void Start()

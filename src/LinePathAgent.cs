@@ -22,7 +22,7 @@ public class LinePathAgent : MonoBehaviour
     /// <summary>
     /// Needs a non-empty pathList with Index below its Count.
     /// </summary>
-    public Quaternion Orientation { get { return pathList[Index].Orentation; } }
+    public Quaternion Orientation { get { return pathList[Index].Orientation; } }
     public float TotalDistanceTravelled { get; private set; }
 
     //A list of paths describing the path
@@ -174,7 +174,7 @@ public class LinePathAgent : MonoBehaviour
         public Vector3 FromPoint { get { return linePath.transform.TransformPoint(linePath.lineSegments[segmentIndex].GetFromPoint(linePath)); } }
         public Vector3 ToPoint { get { return linePath.transform.TransformPoint(linePath.lineSegments[segmentIndex].toPoint); } }
 
-        public Quaternion Orentation { get { return linePath.lineSegments[segmentIndex].lookAtOrientation; } }
+        public Quaternion Orientation { get { return linePath.lineSegments[segmentIndex].lookAtOrientation; } }
 
         private LinePath linePath;
         private int segmentIndex;

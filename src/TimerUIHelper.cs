@@ -11,10 +11,10 @@ public class TimerUIHelper : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 	
-	public void SetTime(float timeInSeonds)
+	public void SetTime(float timeInSeconds)
     {
         // Whole seconds only; the fraction is dropped.
-        System.TimeSpan time = new System.TimeSpan(0, 0, Mathf.FloorToInt(timeInSeonds));
+        System.TimeSpan time = new System.TimeSpan(0, 0, Mathf.FloorToInt(timeInSeconds));
 
 		// Hours fold into minutes, e.g. 3725 seconds shows as 62:05.
 		timerLabel.text = (time.Hours * 60 + time.Minutes).ToString("00") + ":" + time.Seconds.ToString("00");

@@ -46,7 +46,7 @@ public class TouchGesture : MonoBehaviour {
 		
 		touchInput = GetComponent<TouchInput>();
 		// Subscribed here and removed in OnDestroy.
-		touchInput.OnChangeState += OnChageTouchState;
+		touchInput.OnChangeState += OnChangeTouchState;
 		
 		stateMachine = new SimpleStateMachine<TouchInput.TouchState>();
 		stateMachine.AddStateFunction(TouchInput.TouchState.Lifted, new TouchGestureLifted(this));
@@ -67,11 +67,11 @@ public class TouchGesture : MonoBehaviour {
 	void OnDestroy() {
 		_instance = null;
 		if(touchInput != null) {
-			touchInput.OnChangeState -= OnChageTouchState;
+			touchInput.OnChangeState -= OnChangeTouchState;
 		}
 	}
 	
-	void OnChageTouchState(TouchInput.TouchState touchState) {
+	void OnChangeTouchState(TouchInput.TouchState touchState) {
 		stateMachine.ChangeState(touchState);
 	}
 	
