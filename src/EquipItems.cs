@@ -21,7 +21,7 @@ public class EquipItems : MonoBehaviour
 			if (equipment == null)
 				equipment = gameObject.AddComponent<InvEquipment>();
 
-			int itemLevel = 12;
+			int qualityLevels = 12;
 
 			for (int i = 0, imax = itemIDs.Length; i < imax; ++i)
 			{
@@ -33,7 +33,7 @@ public class EquipItems : MonoBehaviour
 				{
 					InvGameItem gi = new InvGameItem(id, baseItem);
 					// The integer Range excludes its maximum, so quality is 0 to 11.
-					gi.quality = (InvGameItem.Quality)Random.Range(0, itemLevel);
+					gi.quality = (InvGameItem.Quality)Random.Range(0, qualityLevels);
 					gi.itemLevel = NGUITools.RandomRange(baseItem.minItemLevel, baseItem.maxItemLevel);
 					equipment.Equip(gi);
 				}

@@ -15,12 +15,12 @@ public class EquipRandomItem : MonoBehaviour
 		List<InvBaseItem> items = InvDatabase.list[0].items;
 		if (items.Count == 0) return;
 		
-		int itemLevel = 12;
+		int qualityLevels = 12;
 		int id = Random.Range(0, items.Count);
 		InvBaseItem baseItem = items[id];
 		InvGameItem gi = new InvGameItem(id, baseItem);
 		// The integer Range excludes its maximum, so quality is 0 to 11.
-		gi.quality = (InvGameItem.Quality)Random.Range(0, itemLevel);
+		gi.quality = (InvGameItem.Quality)Random.Range(0, qualityLevels);
 		gi.itemLevel = NGUITools.RandomRange(baseItem.minItemLevel, baseItem.maxItemLevel);
 		equipment.Equip(gi);
 	}

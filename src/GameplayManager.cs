@@ -131,13 +131,13 @@ public class GameplayManager : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(DelayCall());
+        StartCoroutine(DelayShowPauseButton());
 
         // The pause button is shown half a second after start, independent of the state machine.
         stateMachine.Start(GameState.Initialize);
     }
 
-    private IEnumerator DelayCall()
+    private IEnumerator DelayShowPauseButton()
     {
         yield return new WaitForSeconds(0.5f);
         ExternalCallManager.Instance.ShowPauseButton();
@@ -238,10 +238,9 @@ public class GameplayManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this clears the flag so only one wall pattern is served per difficulty
-    /// change.
+    /// Clears the flag so only one wall pattern is served per difficulty change.
     /// </summary>
-    public void FlagChangedDifficulty()
+    public void ClearChangedDifficulty()
     {
         ChangedDifficulty = false;
     }

@@ -84,7 +84,7 @@ public class ObjectInstanceManager : AbstractObjectInstanceManager
         // is cleared.
         if (GameplayManager.Instance.ChangedDifficulty)
         {
-            GameplayManager.Instance.FlagChangedDifficulty();
+            GameplayManager.Instance.ClearChangedDifficulty();
             return GetObject("PATTERNS", webFluidPatternWall);
         }
 

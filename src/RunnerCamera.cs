@@ -141,8 +141,8 @@ public class RunnerCamera : MonoBehaviour
         Vector3 cameraMoveVector = (target.position - transform.position);
 
         // calculate the "look-at" rotation towards the target
-        Quaternion targetRotationB = Quaternion.LookRotation(cameraMoveVector, Vector3.up) * orientationOffset;
-        Vector3 euler = targetRotationB.eulerAngles;
+        Quaternion targetRotation = Quaternion.LookRotation(cameraMoveVector, Vector3.up) * orientationOffset;
+        Vector3 euler = targetRotation.eulerAngles;
 
         // Locked axes take the pitch or yaw stored in Start instead of the look-at value.
         if (lockYRotation || lockXRotation)
@@ -158,7 +158,7 @@ public class RunnerCamera : MonoBehaviour
         euler.x = ClampAngle(euler.x, -angleRestriction.x, angleRestriction.x);
         euler.y = ClampAngle(euler.y, -angleRestriction.y, angleRestriction.y);
 
-        targetRotationB = Quaternion.Euler(euler);
+        targetRotation = Quaternion.Euler(euler);
 
         if (!lockZRotation)
         {
@@ -167,11 +167,11 @@ public class RunnerCamera : MonoBehaviour
             // about 2.83, so a sideways gap of 1.41 gives t = 0.5 and half of maxAngleOffset.
             // Mathf.Lerp clamps t, so larger gaps stay at the full tilt.
             float tiltAngle = Mathf.Lerp(moveVector.x < 0 ? maxAngleOffset : -maxAngleOffset, 0, 1 - Mathf.Abs(moveVector.x) / maxDistance.magnitude);
-            targetRotationB = targetRotationB * Quaternion.AngleAxis(tiltAngle, axis);
+            targetRotation = targetRotation * Quaternion.AngleAxis(tiltAngle, axis);
         }
 
         // Turns at most angleStep degrees per second, so the rotation eases instead of snapping.
-        transform.localRotation = Quaternion.RotateTowards(transform.localRotation, targetRotationB, angleStep * Time.deltaTime);
+        transform.localRotation = Quaternion.RotateTowards(transform.localRotation, targetRotation, angleStep * Time.deltaTime);
 
         // oldCameraPosition is local to the parent, so the parent places it in the world.
         Vector3 oldPosition = transform.parent == null ? oldCameraPosition : transform.parent.TransformPoint(oldCameraPosition);
@@ -186,19 +186,19 @@ public class RunnerCamera : MonoBehaviour
         // as the floor. Example: gap 2 and duration 1 give 4 units/s, about 0.067 per frame at 60
         // fps.
         float distance = Mathf.Clamp(moveVector.sqrMagnitude * (1f / movementDuration), minMovementSpeed, float.MaxValue) * Time.deltaTime;
-        float distance2 = moveVector.magnitude;
+        float distanceToTarget = moveVector.magnitude;
 
         moveVector = moveVector.normalized;
-        moveVector *= Mathf.Min(distance, distance2);
+        moveVector *= Mathf.Min(distance, distanceToTarget);
 
-        Vector3 targetDistance = transform.position;
-        targetDistance += moveVector;
+        Vector3 newPosition = transform.position;
+        newPosition += moveVector;
         // Whatever the easing does, x and y never end further than maxDistance from the goal. z is
         // not limited here.
-        targetDistance.x = Mathf.Clamp(targetDistance.x, targetPosition.x - maxDistance.x, targetPosition.x + maxDistance.x);
-        targetDistance.y = Mathf.Clamp(targetDistance.y, targetPosition.y - maxDistance.y, targetPosition.y + maxDistance.y);
+        newPosition.x = Mathf.Clamp(newPosition.x, targetPosition.x - maxDistance.x, targetPosition.x + maxDistance.x);
+        newPosition.y = Mathf.Clamp(newPosition.y, targetPosition.y - maxDistance.y, targetPosition.y + maxDistance.y);
 
-        transform.position = targetDistance;
+        transform.position = newPosition;
         
     }
     /// <summary>

@@ -10,7 +10,7 @@ public class TouchInput : MonoBehaviour {
 	public static TouchInput Instance { get { return _instance; } }
 	
 	[SerializeField] private int inputPerSecond = 30;
-	private float computedInputPerSecond;
+	private float secondsPerInput;
 	
 	public enum TouchState {
 		Lifted,
@@ -32,9 +32,8 @@ public class TouchInput : MonoBehaviour {
 	void Awake() {
 		_instance = this;
 		
-		// This holds seconds per sample, not samples per second: 30 gives about 0.033 s. It is
-		// computed once in Awake.
-		computedInputPerSecond = 1.0f / (float) inputPerSecond;
+		// Seconds per sample: 30 samples a second give about 0.033 s. It is computed once in Awake.
+		secondsPerInput = 1.0f / inputPerSecond;
 		
 		Position = Vector3.zero;
 		DeltaPosition = Vector3.zero;
@@ -72,7 +71,7 @@ public class TouchInput : MonoBehaviour {
 		// Either EndInput or releasing the button ends the loop, and both always finish with
 		// Lifted.
 		while(hasStarted && Input.GetMouseButton(0)) {
-			yield return new WaitForSeconds(computedInputPerSecond);
+			yield return new WaitForSeconds(secondsPerInput);
 			DeltaPosition = Input.mousePosition - Position;
 			Position = Input.mousePosition;
 			Direction = DeltaPosition.normalized;
