@@ -162,7 +162,7 @@ public class GameplayManager : MonoBehaviour
         if (collision.gameObject.tag == "Untagged")
         {
             characterData.DeductHealth(1);
-            healthWeb.SetHealth((float)characterData.CurrentHealth / (float)characterData.MaxHealth);
+            healthWeb.SetHealth((float)characterData.CurrentHealth / characterData.MaxHealth);
 
             if (characterData.CurrentHealth == 0)
             {
@@ -633,7 +633,7 @@ public class GameplayManager : MonoBehaviour
         runnerCamera.enabled = true;
 
         timerUI.SetTime(0.0f);
-        healthWeb.SetHealth((float)characterData.CurrentHealth / (float)characterData.MaxHealth);
+        healthWeb.SetHealth((float)characterData.CurrentHealth / characterData.MaxHealth);
         healthWeb.SetWeb(characterData.CurrentWebFluid / characterData.MaxWebFluid);
 
         pausedPopupUI.HidePopup();

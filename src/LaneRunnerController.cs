@@ -337,7 +337,7 @@ public class LaneRunnerController : MonoBehaviour
             Vector3 newPosition = laneRunnerController.transform.localPosition;
             // Rise fraction is 1 - remaining / startFlightDuration; with 0.5 total and 0.125 left,
             // y is at 75% of flightHeight.
-            newPosition.y = Mathf.Lerp(0.0f, laneRunnerController.flightHeight, (float)(1.0f - (flightDuration / laneRunnerController.startFlightDuration)));
+            newPosition.y = Mathf.Lerp(0.0f, laneRunnerController.flightHeight, 1.0f - (flightDuration / laneRunnerController.startFlightDuration));
             newPosition.y = Mathf.Clamp(newPosition.y, 0.0f, float.MaxValue);
             laneRunnerController.transform.localPosition = newPosition;
 

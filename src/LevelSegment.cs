@@ -5,10 +5,10 @@ using UnityEngine;
 /// </summary>
 public class LevelSegment : AbstractSegment<int>
 {
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private int segmentID;
 
-    [UnityEngine.SerializeField]
+    [SerializeField]
     private int endSegmentID;
 
     override public int SegmentID

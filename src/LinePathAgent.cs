@@ -158,8 +158,6 @@ public class LinePathAgent : MonoBehaviour
             transform.position = pathList[pathList.Count - 1].ToPoint;
         else if (distanceTravelled == 0 && pathList.Count > 0)
             transform.position = pathList[0].FromPoint;
-
-        return;
     }
 
     /// <summary>

@@ -199,11 +199,9 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 		{
 			duration -= Time.deltaTime;
 			
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			// Shoot keeps gravity acting, so the runner goes on falling while the animation plays.
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 			
 			if (duration <= 0.0f)
@@ -323,10 +321,8 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 		{
 			duration -= Time.deltaTime;
 			
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 			
 			if (duration <= 0.0f)
@@ -400,10 +396,8 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 		
 		public void Update ()
 		{
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 		}
 		

@@ -219,10 +219,8 @@ public class SwingRunnerControllerOption3 : AbstractRunnerController
 		{
 			duration -= Time.deltaTime;
 			
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 			
 			if (duration <= 0.0f)
@@ -337,10 +335,8 @@ public class SwingRunnerControllerOption3 : AbstractRunnerController
 		{
 			duration -= Time.deltaTime;
 			
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 			
 			if (duration <= 0.0f)
@@ -408,10 +404,8 @@ public class SwingRunnerControllerOption3 : AbstractRunnerController
 		
 		public void Update ()
 		{
-			Vector3 temp = swingRunnerController.moveDisplacement;
 			swingRunnerController.apexAcceleration -= swingRunnerController.gravity * Time.deltaTime;
-			temp += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
-			swingRunnerController.moveDisplacement = temp;
+			swingRunnerController.moveDisplacement += Vector3.up * swingRunnerController.apexAcceleration * Time.deltaTime;
 			swingRunnerController.ClampDisplacement();
 		}
 		
