@@ -2,13 +2,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job, each played through the player's scenes and commands.</summary>
-public class JobTests
+/// <summary>What the game does, each part played through the player's scenes and commands.</summary>
+public class PlayTests
 {
     static Camera GameCamera { get { return Game.Active("CameraContainer").GetComponent<Camera>(); } }
 
     [Fact]
-    public void Job01_LoaderOpensTheStartScreen()
+    public void LoaderOpensTheStartScreen()
     {
         Game game = new Game("Loader");
         Assert.Contains("scene: StartScene", game.Do("wait 0.1"));
@@ -16,7 +16,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_StartScreenMakesStaticScriptsOnceTracksAndLoadsTheGameBehindTheLoadingBar()
+    public void StartScreenMakesStaticScriptsOnceTracksAndLoadsTheGameBehindTheLoadingBar()
     {
         Game game = new Game("StartScene");
         string started = game.Do("wait 0.1");
@@ -30,7 +30,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_ARunPlaysTheIntroThenShowsTheHudAndRecyclesPassedSegments()
+    public void ARunPlaysTheIntroThenShowsTheHudAndRecyclesPassedSegments()
     {
         Game game = new Game("StartScene");
         string intro = game.Do("click StartButton", "wait 2.2", "wait 2");
@@ -54,7 +54,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_ArrowKeysSteerInsideTheAreaAndEachSwingSpendsFluidWithAWebSound()
+    public void ArrowKeysSteerInsideTheAreaAndEachSwingSpendsFluidWithAWebSound()
     {
         Game game = Game.Running();
         LineRunner runner = Game.One<LineRunner>();
@@ -67,7 +67,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_TheThirdObstacleHitEndsTheRunWithTheObstacleMessage()
+    public void TheThirdObstacleHitEndsTheRunWithTheObstacleMessage()
     {
         Game game = Game.Running();
         string hit = game.Do("hit Obstacle", "show");
@@ -87,7 +87,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_WebFluidRefillsGivesTheStreakLineWarnsWhenLowAndEndsTheRunWhenEmpty()
+    public void WebFluidRefillsGivesTheStreakLineWarnsWhenLowAndEndsTheRunWhenEmpty()
     {
         Game game = Game.Running();
         int pickups = GameObject.FindGameObjectsWithTag("WebFluid").Length;
@@ -109,7 +109,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_PatternSpawnersPlaceAPatternOfTheirDifficultyAtOneOfTheirPoints()
+    public void PatternSpawnersPlaceAPatternOfTheirDifficultyAtOneOfTheirPoints()
     {
         Game.Running();
         PatternSpawner[] spawners = Object.FindObjectsOfType<PatternSpawner>();
@@ -135,7 +135,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_CarsSpawnDriveHonkSwerveReturnToThePoolAndAreClearedOnANewRun()
+    public void CarsSpawnDriveHonkSwerveReturnToThePoolAndAreClearedOnANewRun()
     {
         Game game = Game.Running();
         Assert.Contains("sound: CarEngine", game.Do("wait 8"));
@@ -160,7 +160,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_PauseResumeRestartPlayAgainAndBackToMain()
+    public void PauseResumeRestartPlayAgainAndBackToMain()
     {
         Game game = Game.Running();
         string paused = game.Do("send StaticScripts PauseGame", "show", "where Character");
@@ -193,7 +193,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_RewardsPopupFromThePagePausesTheGameAndItsButtonsCallThePage()
+    public void RewardsPopupFromThePagePausesTheGameAndItsButtonsCallThePage()
     {
         Game game = Game.Running();
         string shown = game.Do("send StaticScripts ShowSonyRewards", "show");
@@ -208,7 +208,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_PageBridgeRegionTimeDataMuteAndForcePause()
+    public void PageBridgeRegionTimeDataMuteAndForcePause()
     {
         Game game = Game.Running();
         Assert.Contains("page: setTimeData(0, 1)", game.Do("wait 1", "send StaticScripts GetTimeData"));
@@ -234,7 +234,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_LabelsShowTheBundledTextThenThePagesTextOrTheirKey()
+    public void LabelsShowTheBundledTextThenThePagesTextOrTheirKey()
     {
         Game game = new Game("StartScene");
         Assert.Contains("StartScreen/StartButton/Label: Start", game.Do("wait 0.1", "show"));
@@ -243,7 +243,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_FileLocationsFromThePageAreListedAndLookedUp()
+    public void FileLocationsFromThePageAreListedAndLookedUp()
     {
         Game game = new Game("StartScene");
         Assert.Contains("gui: music:http://cdn/music.ogg", game.Do("send StaticScripts SetDirectories {\"music\": \"http://cdn/music.ogg\"}", "show"));
@@ -252,7 +252,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_HoveringAButtonShowsTheHandCursorAndLeavingItTheDefault()
+    public void HoveringAButtonShowsTheHandCursorAndLeavingItTheDefault()
     {
         Game game = new Game("StartScene");
         Assert.Contains("page: document.getElementById(\"unityPlayer\").style.cursor = \"pointer\"", game.Do("hover StartButton on"));
@@ -260,7 +260,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_TheMouseGivesTapAndSwipeGesturesAfterStartInput()
+    public void TheMouseGivesTapAndSwipeGesturesAfterStartInput()
     {
         Game game = new Game("Examples");
         Assert.DoesNotContain("Tap", game.Do("wait 0.1", "mouse down 100 100", "wait 0.1", "mouse up 100 100", "wait 0.1"));
@@ -280,7 +280,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_LaneRunnerChangesLanesJumpsDucksFliesAndFalls()
+    public void LaneRunnerChangesLanesJumpsDucksFliesAndFalls()
     {
         Game game = new Game("Examples");
         Assert.Contains("LaneRunner: (-2.00, 0.00, 0.00)", game.Do("send LaneRunner MoveLeft", "wait 0.5", "where LaneRunner"));
@@ -298,7 +298,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_SwingControllersShootSwingApexAndFallAndTheThirdPicksItsGroupFromTheInput()
+    public void SwingControllersShootSwingApexAndFallAndTheThirdPicksItsGroupFromTheInput()
     {
         Game game = new Game("Examples");
         Assert.Contains("Character2: (20.00, -3.00, 0.00)", game.Do("send Character2 StartControl", "send Character3 StartControl", "wait 1.5", "where Character2"));
@@ -317,7 +317,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18_EquipmentIsEquippedAtStartARandomItemOnClickAndSlotsSwap()
+    public void EquipmentIsEquippedAtStartARandomItemOnClickAndSlotsSwap()
     {
         Game game = new Game("Examples");
         string start = game.Do("wait 0.1", "show");
@@ -336,13 +336,13 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_TheWebFluidSoundHelperPlaysItsClip()
+    public void TheWebFluidSoundHelperPlaysItsClip()
     {
         Assert.Contains("sound: WebFluidPickup", new Game("Examples").Do("send WebFluidSound PlayFluidPickup"));
     }
 
     [Fact]
-    public void Job20_DontDestroyOnLoadKeepsItsObjectAcrossALoad()
+    public void DontDestroyOnLoadKeepsItsObjectAcrossALoad()
     {
         Game game = new Game("Loader");
         game.Do("wait 0.1");
