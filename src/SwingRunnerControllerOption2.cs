@@ -191,7 +191,7 @@ public class SwingRunnerControllerOption2 : AbstractRunnerController
 		{
 			// Random.Range with ints excludes the upper bound, giving 1..6 to match the six-entry
 			// tables.
-			swingRunnerController.characterAnimator.SetInteger("Anim", UnityEngine.Random.Range(1, 7));
+			swingRunnerController.characterAnimator.SetInteger("Anim", Random.Range(1, 7));
 			swingRunnerController.characterAnimator.SetTrigger("Shoot");
 			duration = animShoot[swingRunnerController.characterAnimator.GetInteger("Anim") - 1];
 		}
