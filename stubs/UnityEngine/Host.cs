@@ -203,7 +203,7 @@ namespace UnityEngine
                     b.awoken = true;
                     Call(b, "Awake", null);
                 }
-                bool wanted = go.activeInHierarchy && b.enabled && Attached(go, c);
+                bool wanted = go.activeInHierarchy && b.enabled;
                 if (wanted && !b.live)
                 {
                     b.live = true;
